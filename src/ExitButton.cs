@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ExitButton : MonoBehaviour {
+
+
+    void Awake ( )
+    {
+        
+    }
+}

@@ -1,0 +1,13 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Login result exposing the granted AccessToken alongside IResult's fields.
+    /// </summary>
+    public interface ILoginResult : IResult
+    {
+        AccessToken AccessToken
+        {
+            get;
+        }
+    }
+}

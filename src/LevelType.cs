@@ -1,0 +1,10 @@
+/// <summary>
+/// MOVES is 0, so it is the default level type.
+/// </summary>
+public enum LevelType
+{
+    MOVES,
+    ORDERS,
+    REMOVE,
+    TIMED
+}
