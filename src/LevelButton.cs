@@ -78,4 +78,10 @@ public class LevelButton : MonoBehaviour {
 			GetComponent<Button> ().interactable = false;
 		}
 	}
+
+	public void Click() {
+		PlayerPrefs.SetInt("levelId", levelId);
+		PlayerPrefs.SetInt("chapterId", chapterId);
+		Singleton<WindowsManager>.Instance.Show(WindowLevel.Instance);
+	}
 }

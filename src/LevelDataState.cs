@@ -36,13 +36,13 @@ public class LevelDataState
         set{ 
             score = value; 
 
-            // The thresholds are strict. Example: if pointsToStar1 is 100, a score of exactly 100
-            // still gives 0 stars.
-            if (score > levelData.pointsToStar3) {
+            // A threshold reached gives its star. Example: if pointsToStar1 is 100, a score of
+            // exactly 100 gives 1 star.
+            if (score >= levelData.pointsToStar3) {
                 stars = 3;
-            } else if (score > levelData.pointsToStar2) {
+            } else if (score >= levelData.pointsToStar2) {
                 stars = 2;
-            } else if (score > levelData.pointsToStar1) {
+            } else if (score >= levelData.pointsToStar1) {
                 stars = 1;
             } else {
                 stars = 0;

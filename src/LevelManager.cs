@@ -111,7 +111,7 @@ public class LevelManager:Singleton<LevelManager>{
 
 		// Each level type checks its own goal first; only then does a score below the first star
 		// threshold mean failure.
-		if(this.levelData.levelType == LevelType.MOVEMENTS){
+		if(this.levelData.levelType == LevelType.MOVES){
             if(this.LevelState.Score < this.levelData.pointsToStar1){
 				this.endLevelCause = EndLevelCauseType.NO_MORE_MOVES_AND_NO_STARS;
                 Singleton<WindowsManager>.Instance.Show(Singleton<WindowsManager>.Instance.GetWindow<WindowFailure>());
@@ -146,6 +146,15 @@ public class LevelManager:Singleton<LevelManager>{
                 Singleton<WindowsManager>.Instance.Show(Singleton<WindowsManager>.Instance.GetWindow<WindowVictory>());
             }
         }
+
+		// Every AdsFrequency levels an interstitial, unless ads were removed. Saved so the count
+		// survives the menu's LoadUser.
+		User.AdsCounter++;
+		if(User.AdsCounter >= Singleton<GameManager>.Instance.gameData.AdsFrequency && !User.RemoveAds){
+			Singleton<AdsManager>.Instance.Show();
+			User.AdsCounter = 0;
+		}
+		Storage.SaveUser();
 	}
 
 	private IEnumerator ActivateInTime(GameObject value, float time){

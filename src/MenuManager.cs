@@ -4,6 +4,8 @@ using UnityEngine;
 public class MenuManager : Singleton<MenuManager>
 {
     public GameObject prefabAudioManager;
+    public GameObject prefabLevelButton;
+    public Transform levelsContent;
     private bool cloudDataUpdated;
     private bool cloudDataUpdatedFinish;
     private bool cloudIsLogin;
@@ -31,6 +33,15 @@ public class MenuManager : Singleton<MenuManager>
         foreach ( LevelCompleted levelCompleted in User.Levels )
             User.Achievement[2] += levelCompleted.Stars;
         Storage.SaveAchievement ( );
+
+        // A button for every level of every chapter; level ids run across chapters, 30 to a chapter
+        for ( int chapterId = 0; chapterId < Singleton<GameManager>.Instance.gameData.chapters.Count; chapterId++ )
+            for ( int i = 0; i < Singleton<GameManager>.Instance.gameData.chapters[chapterId].levels.Count; i++ )
+            {
+                GameObject levelButton = Instantiate ( this.prefabLevelButton );
+                levelButton.transform.SetParent ( this.levelsContent, false );
+                levelButton.GetComponent<LevelButton> ( ).UpdateData ( chapterId, chapterId * 30 + i );
+            }
     }
 
     private void FixedUpdate ( )

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class WindowsManager :Singleton< WindowsManager>
 {
-    protected Stack<Window> StackPopUps;
+    protected Stack<Window> StackPopUps = new Stack<Window> ( );
     private bool needUpdate;
 
     private void Start ( )
@@ -35,10 +35,21 @@ public class WindowsManager :Singleton< WindowsManager>
 
     public virtual void Show ( Window window )
     {
+        if ( this.StackPopUps.Count > 0 && this.StackPopUps.Peek ( ) == window )
+            return;
+        if ( this.StackPopUps.Count > 0 )
+            this.StackPopUps.Peek ( ).Hide ( );
+        window.Show ( );
+        this.StackPopUps.Push ( window );
     }
 
     public virtual void Back ( )
     {
+        if ( this.StackPopUps.Count == 0 )
+            return;
+        this.StackPopUps.Pop ( ).Hide ( );
+        if ( this.StackPopUps.Count != 0 )
+            this.StackPopUps.Peek ( ).Show ( );
     }
 
     public void UpdateWindows ( )

@@ -1,0 +1,25 @@
+// The host: starts the game at the "Loading" scene and plays it from typed commands, one a line.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program {
+	public static void Main() {
+		// Progress stays between runs in GAME_DATA_PATH, by default ~/.local/share/hexgame.
+		string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+		if (string.IsNullOrEmpty(path))
+			path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "hexgame");
+		Directory.CreateDirectory(path);
+		Application.persistentDataPath = path;
+		// GAME_SEED (a number) makes the pieces repeat from run to run.
+		if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
+		Scenes.Register();
+		EngineHost.LoadFirstScene("Loading");
+		string line;
+		while ((line = Console.ReadLine()) != null) {
+			Console.WriteLine("> " + line);
+			string text = Host.Execute(line);
+			if (text.Length > 0) Console.WriteLine(text);
+		}
+	}
+}

@@ -1,0 +1,48 @@
+/// <summary>
+/// What one board check cleared: nectar cells by colour, and lines by kind. A line whose nectar is
+/// all one colour counts for that colour; more than one colour makes it a mixed line.
+/// </summary>
+public class Result {
+    public int NectarCells { get; private set; }
+    public int RedNectarCells { get; private set; }
+    public int DarkNectarCells { get; private set; }
+    public int WhiteNectarCells { get; private set; }
+
+    public int MixedLines { get; private set; }
+    public int NectarLines { get; private set; }
+    public int RedNectarLines { get; private set; }
+    public int DarkNectarLines { get; private set; }
+    public int WhiteNectarLines { get; private set; }
+
+    public void CountLine(Line line){
+        int nectar = 0, red = 0, dark = 0, white = 0;
+
+        // Cells of other states (pipelines) are not counted.
+        foreach (Cell cell in line.cells) {
+            switch (cell.CellState) {
+            case CellStateType.NECTAR: nectar++; break;
+            case CellStateType.NECTAR_RED: red++; break;
+            case CellStateType.NECTAR_DARK: dark++; break;
+            case CellStateType.NECTAR_WHITE: white++; break;
+            }
+        }
+
+        NectarCells += nectar;
+        RedNectarCells += red;
+        DarkNectarCells += dark;
+        WhiteNectarCells += white;
+
+        int colours = (nectar > 0 ? 1 : 0) + (red > 0 ? 1 : 0) + (dark > 0 ? 1 : 0) + (white > 0 ? 1 : 0);
+        if (colours > 1) {
+            MixedLines++;
+        } else if (nectar > 0) {
+            NectarLines++;
+        } else if (red > 0) {
+            RedNectarLines++;
+        } else if (dark > 0) {
+            DarkNectarLines++;
+        } else if (white > 0) {
+            WhiteNectarLines++;
+        }
+    }
+}

@@ -1,0 +1,2 @@
+public class WindowNoFit : Window {
+}
