@@ -67,6 +67,7 @@ public static class Host {
 	public static string Click(string objectName, string method, string arg = null) {
 		GameObject go = Find(objectName);
 		if (go == null) return "error: no object " + objectName;
+		if (go.GetComponent<UnityEngine.UI.Button>() != null && !go.GetComponent<UnityEngine.UI.Button>().interactable) return "error: " + objectName + " is locked";
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.Where(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))

@@ -11,8 +11,6 @@ public static class Program {
 			path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "hexgame");
 		Directory.CreateDirectory(path);
 		Application.persistentDataPath = path;
-		// GAME_SEED (a number) makes the pieces repeat from run to run.
-		if (int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
 		Scenes.Register();
 		EngineHost.LoadFirstScene("Loading");
 		string line;

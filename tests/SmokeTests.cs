@@ -1,0 +1,8 @@
+using Xunit;
+
+public class SmokeTests : GameTest {
+	[Fact]
+	public void StartsAtTheMenu() {
+		StartGame();
+	}
+}
