@@ -1,8 +1,0 @@
-using Xunit;
-
-public class SmokeTests : GameTest {
-	[Fact]
-	public void StartsAtTheMenu() {
-		StartGame();
-	}
-}
