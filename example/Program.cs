@@ -14,7 +14,8 @@ public static class Program {
 		Scenes.Register();
 		EngineHost.LoadFirstScene("Loading");
 		string line;
-		while ((line = Console.ReadLine()) != null) {
+		// Application.Quit (the menu's Exit) ends the program, as it ends the player.
+		while (!Application.quitRequested && (line = Console.ReadLine()) != null) {
 			Console.WriteLine("> " + line);
 			string text = Host.Execute(line);
 			if (text.Length > 0) Console.WriteLine(text);

@@ -61,7 +61,6 @@ namespace Facebook.Unity
         static int lastId;
         public static readonly List<SentRequest> sentRequests = new List<SentRequest>();
         public static readonly List<SharedLink> shared = new List<SharedLink>();
-        public static int invites;   // app invites sent
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
@@ -159,7 +158,6 @@ namespace Facebook.Unity
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
             {
                 if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }
-                invites++;
                 callback?.Invoke(new FBResult(new Dict { { "didComplete", true } }));
             }
         }

@@ -142,10 +142,8 @@ public class CanvasGroup : Behaviour {
 public class AudioSource : Behaviour {
     public AudioClip clip;
     public bool mute;
-    [NonSerialized] public int playCount;
-    public bool isPlaying { get; private set; }
-    public void Play() { isPlaying = true; playCount++; }
-    public void PlayOneShot(AudioClip clip) { playCount++; }
+    public void Play() { }
+    public void PlayOneShot(AudioClip clip) { }
 }
 
 public class AudioClip : Object { }

@@ -11,7 +11,6 @@ public static class Time {
     public static float deltaTime { get; internal set; }
     public static float unscaledDeltaTime { get; internal set; }
     public static float timeScale { get; set; } = 1f;
-    public static int frameCount => EngineCore.frame;
 }
 
 public static class Screen {

@@ -36,7 +36,6 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         static bool payNext;
-        public static readonly List<string> purchases = new List<string>();   // product id of every purchase asked for
 
         // Only a test calls this: the next single purchase takes payment (ProcessPurchase) instead of being declined.
         public static void PayNextPurchase() { payNext = true; }
@@ -54,7 +53,6 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(string productId)
             {
-                purchases.Add(productId);
                 bool pay = payNext;
                 payNext = false;
                 Product product = products.FirstOrDefault(p => p.definition.id == productId);
