@@ -250,7 +250,7 @@ public class SocialTests : GameTest {
 	}
 
 	[Fact]
-	public void ValidateResultRejectsErrorAndCancelled() {
+	public void ValidateResultRejectsErrorCancelledAndEmpty() {
 		FB.UseGraph(Graph);
 		StartGame();
 		List<bool> answers = new List<bool>();
@@ -258,7 +258,15 @@ public class SocialTests : GameTest {
 		FB.API("/nobody", HttpMethod.GET, r => answers.Add(Fb.ValidateResult(r)));
 		FB.UseGraph(null);
 		FB.LogInWithReadPermissions(null, r => answers.Add(Fb.ValidateResult(r)));
-		Assert.Equal(new[] { true, false, false }, answers);
-		// An empty answer (RawResult "") is skipped: the stand-in never gives one.
+		answers.Add(Fb.ValidateResult(new EmptyResult()));
+		answers.Add(Fb.ValidateResult(null));
+		Assert.Equal(new[] { true, false, false, false, false }, answers);
+	}
+
+	class EmptyResult : IResult {
+		public string Error { get { return null; } }
+		public IDictionary<string, object> ResultDictionary { get { return null; } }
+		public string RawResult { get { return string.Empty; } }
+		public bool Cancelled { get { return false; } }
 	}
 }
