@@ -47,7 +47,7 @@ public static class Host {
 	public static GameObject Find(string name) {
 		foreach (Transform t in Object.FindObjectsOfType<Transform>())
 			if (t.gameObject.name == name) return t.gameObject;
-		Match m = Regex.Match(name ?? "", @"^(\D+)(\d+)$");
+		Match m = Regex.Match(name, @"^(\D+)(\d+)$");
 		if (!m.Success) return null;
 		List<MonoBehaviour> list = Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.GetType().Name == m.Groups[1].Value).ToList();
 		int n = int.Parse(m.Groups[2].Value);
@@ -64,10 +64,11 @@ public static class Host {
 
 	/// <summary>What a UI button does: the public method on the component of the object that has it;
 	/// ARG is an int, a string, or the name of an object for a component parameter.</summary>
-	public static string Click(string objectName, string method, string arg = null) {
+	static string Click(string objectName, string method, string arg) {
 		GameObject go = Find(objectName);
 		if (go == null) return "error: no object " + objectName;
-		if (go.GetComponent<UnityEngine.UI.Button>() != null && !go.GetComponent<UnityEngine.UI.Button>().interactable) return "error: " + objectName + " is locked";
+		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
+		if (button != null && !button.interactable) return "error: " + objectName + " is locked";
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.Where(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
@@ -87,14 +88,12 @@ public static class Host {
 
 	static object Arg(string s, Type t) {
 		if (t == typeof(string)) return s;
-		if (t.IsEnum) return Enum.Parse(t, s, true);
-		if (t == typeof(GameObject)) return Find(s);
 		if (typeof(Component).IsAssignableFrom(t)) return Find(s)?.GetComponent(t);
 		return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>Press and release without moving (on the current piece: it turns).</summary>
-	public static string Tap(GameObject go) {
+	static string Tap(GameObject go) {
 		if (go == null) return "error: nothing to tap";
 		GameObject piece = Piece();
 		EngineHost.MouseDown(go);
@@ -104,7 +103,7 @@ public static class Host {
 	}
 
 	/// <summary>Drags the piece so that its first cell lands over board cell CELL, releases it, runs a few frames.</summary>
-	public static string Drag(int cell, GameObject piece) {
+	static string Drag(int cell, GameObject piece) {
 		if (piece == null) return "error: no piece to drag";
 		if (cell < 0 || cell > 60) return "error: no cell " + cell;
 		string name = piece.name;
@@ -135,7 +134,7 @@ public static class Host {
 	static string Plain(UnityEngine.UI.Text t) { return t == null ? "" : Regex.Replace(t.text ?? "", "<[^>]*>", ""); }
 
 	/// <summary>What the screen shows.</summary>
-	public static string Show() {
+	static string Show() {
 		StringBuilder sb = new StringBuilder();
 		sb.Append("scene: ").Append(SceneManager.GetActiveScene().name);
 		string[] windows = Object.FindObjectsOfType<Window>().Where(w => w.IsShowing()).Select(w => w.name).ToArray();

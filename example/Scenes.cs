@@ -10,23 +10,20 @@ using UnityEngine.UI;
 
 /// <summary>An effect (particles, explosion, rings): it goes away by itself, as the engine's particle systems do.</summary>
 public class Effect : MonoBehaviour {
-	public float life = 1f;
-	void Start() { Destroy(gameObject, life); }
+	void Start() { Destroy(gameObject, 1f); }
 }
 
 public static class Scenes {
 	// Board: a hexagon 5 cells to a side, rows of 5..9..5 cells, index row by row from the top.
-	public const float Spacing = 0.8f;
+	const float Spacing = 0.8f;
 	public static readonly int[] RowLength = { 5, 6, 7, 8, 9, 8, 7, 6, 5 };
-	public static readonly Vector3 FlowerPosition = new Vector3(0, -4.6f, 0);
 	public static List<int[]> Lines;                                   // the 27 rows of cells
 	// Shape cells as {dx2, drow}: dx2 counts half spacings to the right, drow rows down; first cell first.
-	public static Dictionary<string, int[][]> Shapes;                  // key: the piece name's last two characters
+	static Dictionary<string, int[][]> Shapes;                         // key: the piece name's last two characters
 	public static GameData Data;
-	public static GameObject[] Parts;
-	public static GameObject BombPrefab, TutorialPiece, AudioPrefab;
-	static GameObject honey, painted, help, glassy, glassBreak, levelButton, message, iap, friendRow, firstRecord,
-		friendSelector, textBonus, orderItem, radarRings;
+	static GameObject[] parts;
+	static GameObject bombPrefab, tutorialPiece, audioPrefab, honey, painted, help, glassy, glassBreak, levelButton, message, iap,
+		friendRow, firstRecord, friendSelector, textBonus, orderItem, radarRings;
 	static Sprite starOn, starOff;
 
 	public static void Register() {
@@ -39,17 +36,17 @@ public static class Scenes {
 	}
 
 	// ---- board geometry ----
-	public static int RowStart(int row) { int s = 0; for (int r = 0; r < row; r++) s += RowLength[r]; return s; }
+	static int RowStart(int row) { int s = 0; for (int r = 0; r < row; r++) s += RowLength[r]; return s; }
 
 	/// <summary>The cell at row and doubled column x2 (0 in the middle, neighbours 2 apart), -1 off the board.</summary>
-	public static int Index(int row, int x2) {
+	static int Index(int row, int x2) {
 		if (row < 0 || row > 8) return -1;
 		int n = RowLength[row];
 		if (Math.Abs(x2) > n - 1 || ((x2 + n - 1) & 1) != 0) return -1;
 		return RowStart(row) + (x2 + n - 1) / 2;
 	}
 
-	public static void Coord(int index, out int row, out int x2) {
+	static void Coord(int index, out int row, out int x2) {
 		row = 0;
 		while (index >= RowLength[row]) index -= RowLength[row++];
 		x2 = 2 * index - (RowLength[row] - 1);
@@ -97,7 +94,7 @@ public static class Scenes {
 	static bool Same(int[][] a, int[][] b) { return a.Length == b.Length && a.Zip(b, (x, y) => x[0] == y[0] && x[1] == y[1]).All(t => t); }
 
 	// ---- objects ----
-	public static Sprite Sprite(string name) {
+	static Sprite Sprite(string name) {
 		Texture2D texture = new Texture2D(4, 4);
 		Sprite sprite = UnityEngine.Sprite.Create(texture, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
 		sprite.name = name;
@@ -165,7 +162,7 @@ public static class Scenes {
 		glassy = Asset(Sprited(Root("GlassyCell")));
 		glassBreak = Fx("GlassyExplosion");
 		radarRings = Fx("RadarRings");
-		AudioPrefab = Asset(Audio(Root("AudioManager")));
+		audioPrefab = Asset(Audio(Root("AudioManager")));
 		iap = Root("IAPManager");
 		iap.AddComponent<IAPManager>();
 		Asset(iap);
@@ -189,9 +186,9 @@ public static class Scenes {
 				nectar.leftGroup = byKey[letter + ((turn + turns - 2) % turns + 1)].GetComponent<Nectar>();
 			}
 		}
-		List<GameObject> parts = byKey.Where(p => p.Key != "S1").Select(p => p.Value).ToList();
-		parts.Insert(18, byKey["S1"]);                       // Flower.CreateIndividualNectar takes parts[18]
-		Parts = parts.ToArray();
+		List<GameObject> list = byKey.Where(p => p.Key != "S1").Select(p => p.Value).ToList();
+		list.Insert(18, byKey["S1"]);                        // Flower.CreateIndividualNectar takes parts[18]
+		parts = list.ToArray();
 		Data.nectarGroupPossibleFits = Shapes.Keys.Select(key => {
 			NectarGroupPossibleFits group = new NectarGroupPossibleFits { key = key };
 			for (int cell = 0; cell < 61; cell++) {
@@ -201,11 +198,11 @@ public static class Scenes {
 			return group;
 		}).ToList();
 
-		BombPrefab = Piece<Bomb>("Bomb", Shapes["S1"]);
-		BombPrefab.GetComponent<Bomb>().explosion = Fx("Explosion");
+		bombPrefab = Piece<Bomb>("Bomb", Shapes["S1"]);
+		bombPrefab.GetComponent<Bomb>().explosion = Fx("Explosion");
 		// level 1's first piece: a line of three that only lands on the middle row's gap
-		TutorialPiece = Piece<TutorialDraggableObject>("TutorialNectarB1", Shapes["B1"]);
-		TutorialDraggableObject tutorial = TutorialPiece.GetComponent<TutorialDraggableObject>();
+		tutorialPiece = Piece<TutorialDraggableObject>("TutorialNectarB1", Shapes["B1"]);
+		TutorialDraggableObject tutorial = tutorialPiece.GetComponent<TutorialDraggableObject>();
 		tutorial.draggableInInactive = true;
 		tutorial.allowedCells = Cover("B1", 29).ToList();
 		tutorial.eventName = "Tutorial1Event1";
@@ -302,7 +299,7 @@ public static class Scenes {
 			level.Import(line);
 			chapter.levels.Add(level);
 		}
-		chapter.levels[0].piece1 = TutorialPiece;
+		chapter.levels[0].piece1 = tutorialPiece;
 		Data.chapters = new List<ChapterData> { chapter };
 	}
 
@@ -322,7 +319,7 @@ public static class Scenes {
 		return go.GetComponent<SpriteRenderer>();
 	}
 
-	public static void Loading() {
+	static void Loading() {
 		Common();
 		LoadingManager loading = Obj("LoadingManager").AddComponent<LoadingManager>();
 		loading.background = Background(loading.gameObject);
@@ -330,10 +327,10 @@ public static class Scenes {
 		Obj("FacebookManager").AddComponent<FacebookManager>();
 	}
 
-	public static void Menu() {
+	static void Menu() {
 		Common();
 		MenuManager menu = Obj("MenuManager").AddComponent<MenuManager>();
-		menu.prefabAudioManager = AudioPrefab;
+		menu.prefabAudioManager = audioPrefab;
 		menu.prefabLevelButton = levelButton;
 		menu.levelsContent = UI("LevelsContent", menu.gameObject).transform;
 		Obj("WindowsManager").AddComponent<WindowsManager>();
@@ -358,11 +355,11 @@ public static class Scenes {
 		window.panelHightScores = scores;
 	}
 
-	public static void Level() {
+	static void Level() {
 		Common();
 		Obj("AdsManager").AddComponent<AdsManager>();
 		LevelManager level = Obj("LevelManager").AddComponent<LevelManager>();
-		level.prefabAudioManager = AudioPrefab;
+		level.prefabAudioManager = audioPrefab;
 		level.background = Background(level.gameObject);
 		Obj("WindowsManagerLevel").AddComponent<WindowsManagerLevel>();
 
@@ -379,9 +376,9 @@ public static class Scenes {
 		honeycomb.lines = Lines.Select(l => new Line { cells = l.Select(i => honeycomb.cells[i]).ToList() }).ToList();
 
 		Flower flower = Obj("Flower").AddComponent<Flower>();
-		flower.transform.position = FlowerPosition;
-		flower.parts = Parts;
-		flower.bombPrefab = BombPrefab;
+		flower.transform.position = new Vector3(0, -4.6f, 0);
+		flower.parts = parts;
+		flower.bombPrefab = bombPrefab;
 
 		InformationDisplay info = UI("InformationDisplay").AddComponent<InformationDisplay>();
 		GameObject hud = info.gameObject;

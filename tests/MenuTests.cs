@@ -199,6 +199,7 @@ public class MenuTests : GameTest {
 		Storage.LoadUser();
 		Assert.Equal(5, User.Gold);
 		Assert.False(User.RemoveAds);
+		Assert.Equal(7, UnityEngine.Analytics.Analytics.events.Count(e => e == "eventStore"));
 		UnityPurchasing.PayNextPurchase();
 		Do("click WindowStore Buy 1");
 		UnityPurchasing.PayNextPurchase();

@@ -12,15 +12,14 @@ namespace Facebook.Unity
     using Dict = System.Collections.Generic.Dictionary<string, object>;
 
     public interface IFacebookCallbackHandler { }
-    public interface IAppInviteResult : IResult { }
 
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; set; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
         public string TokenString { get; private set; }
         public string UserId { get; private set; }
         public DateTime ExpirationTime { get; private set; }
-        public AccessToken(string tokenString, string userId, DateTime expirationTime) { TokenString = tokenString; UserId = userId; ExpirationTime = expirationTime; }
+        internal AccessToken(string tokenString, string userId, DateTime expirationTime) { TokenString = tokenString; UserId = userId; ExpirationTime = expirationTime; }
     }
 
     public static class Utilities
@@ -33,7 +32,7 @@ namespace Facebook.Unity
         }
     }
 
-    class FBResult : ILoginResult, IGraphResult, IAppRequestResult, IShareResult, IAppInviteResult
+    class FBResult : ILoginResult, IGraphResult, IAppRequestResult, IShareResult
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
@@ -53,8 +52,8 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        public class SentRequest { public string Id, Message, Data, Title; public string[] To; }
-        public class SharedLink { public string PostId, Url, Title, Description; }
+        public class SentRequest { public string Data; public string[] To; }
+        public class SharedLink { public string Title, Description; }
 
         static Dict graph;
         static bool graphHanded;
@@ -73,7 +72,7 @@ namespace Facebook.Unity
             LogOut();
         }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity, string authResponse)
         {
             if (!graphHanded)
             {
@@ -86,7 +85,7 @@ namespace Facebook.Unity
             onInitComplete?.Invoke();
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }   // nobody to log in as
             string id = Str(Me, "id");
@@ -97,7 +96,7 @@ namespace Facebook.Unity
 
         public static void LogOut() { IsLoggedIn = false; AccessToken.CurrentAccessToken = null; }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) { callback?.Invoke(Graph(query, method)); }
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback) { callback?.Invoke(Graph(query, method)); }
 
         static FBResult Graph(string query, HttpMethod method)
         {
@@ -134,28 +133,28 @@ namespace Facebook.Unity
             return new FBResult(answer);
         }
 
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
-            int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
+            int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
             string[] ids = to == null ? new string[0] : to.ToArray();
             if (!IsLoggedIn) { callback?.Invoke(FBResult.Fail("An active access token must be used")); return; }
             if (ids.Length == 0) { callback?.Invoke(FBResult.Cancel()); return; }   // nobody picked
             string id = (++lastId).ToString();
-            sentRequests.Add(new SentRequest { Id = id, Message = message, Data = data, Title = title, To = ids });
+            sentRequests.Add(new SentRequest { Data = data, To = ids });
             callback?.Invoke(new FBResult(new Dict { { "request", id }, { "to", ids.Cast<object>().ToList() } }) { RequestID = id, To = ids });
         }
 
-        public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+        public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
         {
             if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }
             string id = Str(Me, "id") + "_" + (++lastId);
-            shared.Add(new SharedLink { PostId = id, Url = contentURL?.ToString(), Title = contentTitle, Description = contentDescription });
+            shared.Add(new SharedLink { Title = contentTitle, Description = contentDescription });
             callback?.Invoke(new FBResult(new Dict { { "postId", id } }) { PostId = id });
         }
 
         public static class Mobile
         {
-            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
+            public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IResult> callback)
             {
                 if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }
                 callback?.Invoke(new FBResult(new Dict { { "didComplete", true } }));

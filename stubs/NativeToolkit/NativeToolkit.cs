@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public static class NativeToolkit
 {
-    public class Notification { public string title, message; public int id, delayInMinutes; }
+    public class Notification { public int id; }
 
     public static readonly List<Notification> notifications = new List<Notification>();   // scheduled, not yet cleared
     public static string rateAnswer;   // what the rate dialog answers; null: left unanswered (no callback)
@@ -12,11 +12,11 @@ public static class NativeToolkit
 
     public static void ClearAllLocalNotifications() { notifications.Clear(); }
 
-    public static void ScheduleLocalNotification(string title, string message, int id = 0, int delayInMinutes = 0, string sound = "default_sound",
-        bool vibrate = false, string smallIcon = "ic_notification", string largeIcon = "ic_notification_large")
+    public static void ScheduleLocalNotification(string title, string message, int id, int delayInMinutes, string sound,
+        bool vibrate, string smallIcon, string largeIcon)
     {
         notifications.RemoveAll(n => n.id == id);   // the same id replaces the pending one
-        notifications.Add(new Notification { title = title, message = message, id = id, delayInMinutes = delayInMinutes });
+        notifications.Add(new Notification { id = id });
     }
 
     public static void RateApp(string title, string message, string rateButton, string laterButton, string neverButton, string appleId, Action<string> callback)

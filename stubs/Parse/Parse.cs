@@ -21,15 +21,14 @@ namespace Parse
     public class ParseObject
     {
         Dictionary<string, object> data = new Dictionary<string, object>();
-        public string ClassName { get; private set; }
-        public string ObjectId { get; private set; }
+        string ClassName { get; }
+        internal string ObjectId { get; private set; }
         public DateTime? CreatedAt { get; private set; }
 
         public ParseObject(string className) { ClassName = className; }
 
         public object this[string key] { get { return data[key]; } set { data[key] = value; } }
         public ICollection<string> Keys { get { return data.Keys; } }
-        public bool ContainsKey(string key) { return data.ContainsKey(key); }
         public T Get<T>(string key) { return (T)Convert(data[key], typeof(T)); }
 
         public bool TryGetValue<T>(string key, out T result)
@@ -62,7 +61,7 @@ namespace Parse
 
     public class ParseUser : ParseObject
     {
-        public ParseUser() : base("_User") { }
+        internal ParseUser() : base("_User") { }
         public static ParseUser CurrentUser { get; internal set; }
         public static Task LogOutAsync() { CurrentUser = null; return Task.CompletedTask; }
     }
@@ -76,7 +75,7 @@ namespace Parse
         public ParseQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values)
         {
             var set = values.Cast<object>().ToList();
-            return new ParseQuery<T>(className, o => filter(o) && o.ContainsKey(key) && set.Any(v => Equals(v, o[key])));
+            return new ParseQuery<T>(className, o => filter(o) && o.Keys.Contains(key) && set.Any(v => Equals(v, o[key])));
         }
 
         public Task<IEnumerable<T>> FindAsync()

@@ -3,17 +3,13 @@ namespace UnityEngine.Analytics
 {
     using System.Collections.Generic;
 
-    public enum AnalyticsResult { Ok, InvalidData }
-
     public static class Analytics
     {
         public static readonly List<string> events = new List<string>();   // names of the events sent, in order
 
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
-            events.Add(customEventName);
-            return AnalyticsResult.Ok;
+            if (!string.IsNullOrEmpty(customEventName)) events.Add(customEventName);
         }
     }
 }

@@ -2,24 +2,21 @@
 // Asset types: Sprite, Texture2D (keeps its image bytes), and WWW over local files.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine;
 
-// A sprite's bounds come from its rect in pixels over pixelsPerUnit (100 by default).
+// A sprite's bounds come from its rect in pixels over pixelsPerUnit (100).
 public class Sprite : Object {
-    Vector2 pv = new Vector2(0.5f, 0.5f);
-    public Texture2D texture { get; private set; }
     public Rect rect { get; private set; }
-    public float pixelsPerUnit { get; private set; } = 100f;
+    public float pixelsPerUnit { get; } = 100f;
     public Bounds bounds {
         get {
             var s = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0.2f);
-            return new Bounds(new Vector3((0.5f - pv.x) * s.x, (0.5f - pv.y) * s.y, 0), s);
+            return new Bounds(s);
         }
     }
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-        new Sprite { texture = texture, rect = rect, pv = pivot, pixelsPerUnit = pixelsPerUnit, nm = texture is null ? "" : texture.nm };
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+        new Sprite { rect = rect, nm = texture is null ? "" : texture.nm };
 }
 
 public class Texture : Object {
@@ -54,13 +51,11 @@ public class Texture2D : Texture {
 // Reads a local path or file:// URL at once; anything else ends with an error and no texture.
 public class WWW {
     Texture2D tex;
-    public string url { get; }
     public byte[] bytes { get; }
     public string error { get; }
     public bool isDone => true;
 
     public WWW(string url) {
-        this.url = url;
         try {
             if (string.IsNullOrEmpty(url)) throw new ArgumentException("empty url");
             string path = url;
@@ -71,7 +66,6 @@ public class WWW {
         catch (Exception e) { error = e.Message; bytes = new byte[0]; }
     }
 
-    public string text => error == null ? Encoding.UTF8.GetString(bytes) : "";
     public Texture2D texture {
         get {
             if (error != null) return null;

@@ -13,13 +13,11 @@ public class Transform : Component, IEnumerable {
     [NonSerialized] internal Transform par;
     [NonSerialized] internal List<Transform> kids = new();
 
-    public Vector3 localPosition { get => lp; set => lp = value; }
-    public Quaternion localRotation { get => lr; set => lr = value; }
     public Vector3 localScale { get => ls; set => ls = value; }
     public Vector3 position { get => par is null ? lp : par.TransformPoint(lp); set => lp = par is null ? value : par.InverseTransformPoint(value); }
     public Quaternion rotation { get => par is null ? lr : par.rotation * lr; set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value; }
     public Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
-    public Transform parent { get => par; set => SetParent(value); }
+    public Transform parent => par;
     public Transform root => par is null ? this : par.root;
     public int childCount => kids.Count;
     public Transform GetChild(int index) => kids[index];
@@ -43,18 +41,6 @@ public class Transform : Component, IEnumerable {
         if (was != go.activeInHierarchy) EngineCore.ActiveChanged(go, !was);
     }
 
-    // Direct children by name; "a/b" goes down a path.
-    public Transform Find(string n) {
-        Transform t = this;
-        foreach (var part in n.Split('/')) {
-            Transform f = null;
-            foreach (var k in t.kids) if (k.go.nm == part) { f = k; break; }
-            if (f is null) return null;
-            t = f;
-        }
-        return t;
-    }
-
     internal void TakeOver(Transform old) {
         lp = old.lp; lr = old.lr; ls = old.ls; par = old.par; kids = old.kids; go = old.go;
         if (!(par is null)) par.kids[par.kids.IndexOf(old)] = this;
@@ -68,7 +54,7 @@ public class Transform : Component, IEnumerable {
 // UI placement: anchoredPosition is the local x/y; the size is sizeDelta plus the parent's size
 // spread by the anchors.
 public sealed class RectTransform : Transform {
-    public enum Axis { Horizontal, Vertical }
+    public enum Axis { Horizontal }
     public Vector2 sizeDelta;
     public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 
@@ -90,7 +76,7 @@ public sealed class RectTransform : Transform {
     }
     public void SetSizeWithCurrentAnchors(Axis axis, float size) {
         var spread = Vector2.Scale(ParentSize, anchorMax - anchorMin);
-        if (axis == Axis.Horizontal) sizeDelta.x = size - spread.x; else sizeDelta.y = size - spread.y;
+        sizeDelta.x = size - spread.x;
     }
 }
 
@@ -121,13 +107,10 @@ public class Camera : Behaviour {
     }
 }
 
-public class Renderer : Component {
-    public bool enabled = true;
-}
+public class Renderer : Component { }
 
 public class SpriteRenderer : Renderer {
     public Sprite sprite;
-    public Color color = Color.white;
 }
 
 public class Collider2D : Behaviour { }
@@ -138,7 +121,7 @@ public class CanvasGroup : Behaviour {
     public bool interactable = true, blocksRaycasts = true;
 }
 
-// Plays nothing; playCount counts Play and PlayOneShot calls.
+// Plays nothing: no sound is made here.
 public class AudioSource : Behaviour {
     public AudioClip clip;
     public bool mute;

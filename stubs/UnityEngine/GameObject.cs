@@ -11,7 +11,6 @@ public sealed class GameObject : Object {
     [NonSerialized] internal Transform tr;
     [NonSerialized] internal bool self = true, asset, keep;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, false) { }
     public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }
     internal GameObject(string name, bool rect) {
@@ -22,7 +21,6 @@ public sealed class GameObject : Object {
     }
 
     public Transform transform => tr;
-    public GameObject gameObject => this;
     public bool activeSelf => self;
     public bool activeInHierarchy => self && (tr.par is null || tr.par.go.activeInHierarchy);
 
@@ -52,14 +50,14 @@ public sealed class GameObject : Object {
     public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
     public Component GetComponent(Type type) { foreach (var c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
     public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+    public T[] GetComponentsInChildren<T>() {
         var l = new List<T>();
-        if (includeInactive || activeInHierarchy) Collect(l, includeInactive);
+        if (activeInHierarchy) Collect(l);
         return l.ToArray();
     }
-    void Collect<T>(List<T> l, bool inactive) {
+    void Collect<T>(List<T> l) {
         foreach (var c in comps) if (c is T t) l.Add(t);
-        foreach (var k in tr.kids) if (inactive || k.go.self) k.go.Collect(l, inactive);
+        foreach (var k in tr.kids) if (k.go.self) k.go.Collect(l);
     }
 }
 
@@ -68,8 +66,7 @@ public class Component : Object {
     public GameObject gameObject => go;
     public Transform transform => go.tr;
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+    public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 }
 
 public class Behaviour : Component {
@@ -88,7 +85,6 @@ public class MonoBehaviour : Behaviour {
     // The script's own parameterless method of that name (private and base-class ones included), on scaled time.
     public void Invoke(string methodName, float time) => EngineCore.AddInvoke(this, methodName, time, -1f);
     public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineCore.AddInvoke(this, methodName, time, Math.Max(0f, repeatRate));
-    public void CancelInvoke() => EngineCore.CancelInvoke(this, null);
     public void CancelInvoke(string methodName) => EngineCore.CancelInvoke(this, methodName);
 
     public Coroutine StartCoroutine(IEnumerator routine) => EngineCore.StartCoroutine(this, routine);

@@ -13,15 +13,11 @@ public struct Vector2 {
     public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 }
 
 public struct Vector3 {
     public float x, y, z;
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) : this(x, y, 0) { }
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
@@ -30,12 +26,8 @@ public struct Vector3 {
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
     public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
     public override int GetHashCode() => (x, y, z).GetHashCode();
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
@@ -66,13 +58,7 @@ public static class Mathf {
     public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
     public static float Clamp01(float v) => Clamp(v, 0, 1);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-    public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-    public static float Min(float a, float b) => Math.Min(a, b);
     public static int Min(int a, int b) => Math.Min(a, b);
-    public static float Max(float a, float b) => Math.Max(a, b);
-    public static int Max(int a, int b) => Math.Max(a, b);
-    public static float Abs(float v) => Math.Abs(v);
-    public static int RoundToInt(float v) => (int)Math.Round(v);
 }
 
 // Int Range excludes max; float Range includes it. InitState seeds the sequence.
@@ -87,10 +73,7 @@ public static class Random {
 
 public struct Color {
     public float r, g, b, a;
-    public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-    public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
-    public static Color clear => new Color(0, 0, 0, 0);
+    public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 }
 
@@ -100,13 +83,12 @@ public struct Color32 {
 }
 
 public struct Rect {
-    public float x, y, width, height;
-    public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    public float width, height;
+    public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
     public Vector2 size => new Vector2(width, height);
 }
 
 public struct Bounds {
-    public Vector3 center, size;
-    public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-    public Vector3 extents => size * 0.5f;
+    public Vector3 size;
+    public Bounds(Vector3 size) { this.size = size; }
 }

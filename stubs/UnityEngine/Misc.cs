@@ -14,12 +14,12 @@ public static class Time {
 }
 
 public static class Screen {
-    public static int width { get; set; } = 1080;
-    public static int height { get; set; } = 1920;
+    public static int width { get; } = 1080;
+    public static int height { get; } = 1920;
 }
 
 public enum KeyCode {
-    None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow
+    Escape
 }
 
 // The host moves the mouse and presses keys through EngineHost.
@@ -44,7 +44,7 @@ public static class Debug {
 // Kept in memory for the run (EngineHost.Reset clears them).
 public static class PlayerPrefs {
     static readonly Dictionary<string, object> d = new();
-    public static int GetInt(string key, int defaultValue = 0) => d.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+    public static int GetInt(string key) => d.TryGetValue(key, out var v) && v is int i ? i : 0;
     public static void SetInt(string key, int value) => d[key] = value;
     public static void DeleteAll() => d.Clear();
 }

@@ -26,15 +26,13 @@ public class Object {
     public static bool operator !=(Object a, Object b) => !(a == b);
     public static implicit operator bool(Object o) => !Dead(o);
 
-    public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, default, default);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, default, default);
+    public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, default, default);
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, true, position, rotation);
 
     // Destroy happens at the end of the frame (after t seconds of scaled time).
     public static void Destroy(Object obj) => Destroy(obj, 0f);
     public static void Destroy(Object obj, float t) { if (!Dead(obj)) EngineCore.destroys.Add((obj, EngineCore.time + t)); }
     public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-    public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
 
     public static void DontDestroyOnLoad(Object target) {
         var g = target as GameObject ?? (target as Component)?.go;
@@ -48,7 +46,7 @@ public class Object {
 
     // Clone of a GameObject (or a component's GameObject) with its children and components. Serialized
     // fields are copied; references into the cloned hierarchy point to the clones.
-    static Object Clone(Object original, Transform parent, bool place, Vector3 pos, Quaternion rot) {
+    static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot) {
         if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
         var map = new Dictionary<Object, Object>();
         var src = original as GameObject ?? (original as Component)?.go;
@@ -63,8 +61,7 @@ public class Object {
         var g = CloneTree(src, map, made);
         foreach (var kv in map) if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
         g.nm = src.nm + "(Clone)";
-        if (parent is null) { g.tr.lp = src.tr.position; g.tr.lr = src.tr.rotation; }
-        else g.tr.SetParent(parent, false);
+        g.tr.lp = src.tr.position; g.tr.lr = src.tr.rotation;
         if (place) { g.tr.position = pos; g.tr.rotation = rot; }
         foreach (var m in made) foreach (var c in m.comps.ToArray()) if (c is MonoBehaviour b) EngineCore.Created(b);
         return map[original];
@@ -131,6 +128,5 @@ public class Object {
 }
 
 public class ScriptableObject : Object {
-    public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-    public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+    public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
 }

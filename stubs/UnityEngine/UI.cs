@@ -2,13 +2,10 @@
 // plain replacement so the game's scripts run without the engine. UI elements only hold their state.
 namespace UnityEngine.UI {
     [RequireComponent(typeof(RectTransform))]
-    public class Graphic : Behaviour {
-        public Color color = Color.white;
-    }
+    public class Graphic : Behaviour { }
 
     public class Text : Graphic {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic {
@@ -26,9 +23,7 @@ namespace UnityEngine.UI {
 }
 
 namespace UnityEngine.EventSystems {
-    public class EventSystem : Behaviour { }
 }
 
 namespace UnityEngine.SocialPlatforms {
-    public interface ISocialPlatform { }
 }

@@ -4,12 +4,11 @@ namespace UnityEngine.Purchasing
     using System.Collections.Generic;
     using System.Linq;
 
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
-    public interface IPurchasingModule { }
     public interface IExtensionProvider { }
     public interface IStoreController { void InitiatePurchase(string productId); }
 
@@ -21,16 +20,16 @@ namespace UnityEngine.Purchasing
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
 
-    public class ProductDefinition { public readonly string id; public readonly ProductType type; public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; } }
-    public class Product { public readonly ProductDefinition definition; public Product(ProductDefinition definition) { this.definition = definition; } }
-    public class PurchaseEventArgs { public readonly Product purchasedProduct; public PurchaseEventArgs(Product product) { purchasedProduct = product; } }
-    public class StandardPurchasingModule : IPurchasingModule { public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); } }
+    public class ProductDefinition { public readonly string id; internal ProductDefinition(string id) { this.id = id; } }
+    public class Product { public readonly ProductDefinition definition; internal Product(ProductDefinition definition) { this.definition = definition; } }
+    public class PurchaseEventArgs { public readonly Product purchasedProduct; internal PurchaseEventArgs(Product product) { purchasedProduct = product; } }
+    public class StandardPurchasingModule { public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); } }
 
     public class ConfigurationBuilder
     {
-        public readonly List<ProductDefinition> products = new List<ProductDefinition>();
-        public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id, type)); return this; }
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id)); return this; }
     }
 
     public static class UnityPurchasing
@@ -56,7 +55,7 @@ namespace UnityEngine.Purchasing
                 bool pay = payNext;
                 payNext = false;
                 Product product = products.FirstOrDefault(p => p.definition.id == productId);
-                if (product == null) listener.OnPurchaseFailed(new Product(new ProductDefinition(productId, ProductType.Consumable)), PurchaseFailureReason.ProductUnavailable);
+                if (product == null) listener.OnPurchaseFailed(new Product(new ProductDefinition(productId)), PurchaseFailureReason.ProductUnavailable);
                 else if (pay) listener.ProcessPurchase(new PurchaseEventArgs(product));
                 else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
