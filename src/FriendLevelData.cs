@@ -18,9 +18,11 @@ public class FriendLevelData : MonoBehaviour
 		textPosition.text = position.ToString();
 
 		// The player's own record comes from User.Levels, the others are friends'.
+		string facebookId = levelCompleted.FacebookId;
 		if(User.Levels.Contains(levelCompleted))
 		{
 			textName.text = User.Name;
+			facebookId = User.FacebookID;
 		}
 		else
 		{
@@ -29,7 +31,7 @@ public class FriendLevelData : MonoBehaviour
 
 		textScore.text = levelCompleted.Score.ToString();
 
-		Texture2D picture = Storage.LoadPicture(levelCompleted.FacebookId);
+		Texture2D picture = Storage.LoadPicture(facebookId);
 		if(picture != null)
 		{
 			imageFriend.sprite = Sprite.Create(picture, new Rect(0, 0, picture.width, picture.height), new Vector2(0.5f, 0.5f));

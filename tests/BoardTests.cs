@@ -83,6 +83,7 @@ public class BoardTests : GameTest {
 		int lines = d.pointsForNectarCells * (row.Length + slant.Length) + 2 * d.pointsForNectarLines;
 		Assert.Equal(d.pointsForApplyNectarCells * cover.Length + 2 * lines, State.Score);
 		Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "Bonus x2");
+		Assert.Equal(new[] { row.Length + slant.Length, 2 }, User.Achievement.Take(2));
 	}
 
 	[Fact]
@@ -250,6 +251,8 @@ public class BoardTests : GameTest {
 		Assert.Equal(new[] { 5, 4, 1, 0, 0 }, new[] { r.NectarCells, r.RedNectarCells, r.MixedLines, r.NectarLines, r.RedNectarLines });
 		r = Count(lines[5], CellStateType.NECTAR, CellStateType.PIPLINE30A);
 		Assert.Equal(new[] { 4, 1, 0 }, new[] { r.NectarCells, r.NectarLines, r.MixedLines });
+		int[] slots = { 0, 1, 4, 5, 6, 12, 14, 17, 19 };
+		Assert.Equal(new[] { 14, 2, 10, 1, 1, 7, 1, 8, 1 }, slots.Select(i => User.Achievement[i]));
 	}
 
 	[Fact]

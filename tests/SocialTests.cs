@@ -222,11 +222,13 @@ public class SocialTests : GameTest {
 		AddRow("21", 0, 1, 50);
 		LogIn();
 		Assert.Equal(CloudStateType.LOGGED_IN, Cloud.CloudState);
+		Storage.SavePicture("10", new Texture2D(7, 7));
 		Do("click LevelButton0 Click");
 		Transform content = WindowLevel.Instance.panelHightScores.friendsContent.transform;
 		List<FriendLevelData> rows = Children(content).Select(t => t.GetComponent<FriendLevelData>()).ToList();
 		Assert.Equal(new[] { "1 Bob 500", "2 Ann 100", "3 Cy 50" }, rows.Select(r => r.textPosition.text + " " + r.textName.text + " " + r.textScore.text));
 		Assert.Equal(new[] { false, true, false }, rows.Select(r => r.maxScoreMark.activeSelf));
+		Assert.Equal(7, rows[1].imageFriend.sprite.rect.width);
 
 		Do("click WindowsManager Back");
 		Do("click LevelButton1 Click");
