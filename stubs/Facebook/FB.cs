@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK (sign-in and social service): not rebuilt; answers from a local social graph file.
 // Graph file (FB_GRAPH_FILE): {"me": {"id","name","email","picture"}, "friends": [{"id","name","installed","picture"}], "invitable_friends": [{"id","name","picture":{"data":{"is_silhouette","url"}}}], "apprequests": [{"id","from":{"id","name"},"to":{"id","name"},"message","data"?,"created_time"}]}; pictures are local file paths.
+// A login is kept on the device (facebook_session.txt in Application.persistentDataPath) and resumed at Init until LogOut.
 namespace Facebook.Unity
 {
     using System;
@@ -81,9 +82,23 @@ namespace Facebook.Unity
                 try { if (!string.IsNullOrEmpty(file)) graph = (Dict)Parse(JsonDocument.Parse(File.ReadAllText(file)).RootElement); }
                 catch (Exception e) { Debug.LogError("Facebook graph file " + file + ": " + e.Message); }
             }
+            // The session kept on the device resumes while it is the graph's "me" and has not expired.
+            try
+            {
+                string[] kept = File.Exists(TokenFile) ? File.ReadAllLines(TokenFile) : new string[0];
+                DateTime expiration = kept.Length == 3 ? DateTime.Parse(kept[2], null, System.Globalization.DateTimeStyles.RoundtripKind) : DateTime.MinValue;
+                if (Me != null && kept.Length == 3 && kept[0] == Str(Me, "id") && expiration > DateTime.UtcNow)
+                {
+                    AccessToken.CurrentAccessToken = new AccessToken(kept[1], kept[0], expiration);
+                    IsLoggedIn = true;
+                }
+            }
+            catch (Exception e) { Debug.LogError("Facebook session file " + TokenFile + ": " + e.Message); }
             IsInitialized = true;
             onInitComplete?.Invoke();
         }
+
+        static string TokenFile { get { return Path.Combine(Application.persistentDataPath, "facebook_session.txt"); } }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
@@ -91,10 +106,12 @@ namespace Facebook.Unity
             string id = Str(Me, "id");
             AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), id, DateTime.UtcNow.AddDays(60));
             IsLoggedIn = true;
+            AccessToken t = AccessToken.CurrentAccessToken;
+            File.WriteAllLines(TokenFile, new[] { t.UserId, t.TokenString, t.ExpirationTime.ToString("o") });
             callback?.Invoke(new FBResult(new Dict { { "user_id", id } }) { AccessToken = AccessToken.CurrentAccessToken });
         }
 
-        public static void LogOut() { IsLoggedIn = false; AccessToken.CurrentAccessToken = null; }
+        public static void LogOut() { IsLoggedIn = false; AccessToken.CurrentAccessToken = null; File.Delete(TokenFile); }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback) { callback?.Invoke(Graph(query, method)); }
 

@@ -1,10 +1,13 @@
-// Stand-in for the Parse SDK (the game's cloud server): not rebuilt; an in-memory store that lasts one run.
+// Stand-in for the Parse SDK (the game's cloud server): not rebuilt; a store kept in the file named by PARSE_FILE
+// (read at first use, written after each save), or in memory for the run when PARSE_FILE is unset.
 namespace Parse
 {
     using System;
     using System.Collections.Generic;
     using System.Globalization;
+    using System.IO;
     using System.Linq;
+    using System.Text.Json;
     using System.Threading.Tasks;
 
     public static class ParseClient
@@ -13,16 +16,69 @@ namespace Parse
         internal static readonly Dictionary<string, Row> rows = new Dictionary<string, Row>();               // objectId -> as last saved
         internal static readonly Dictionary<string, string> facebookUsers = new Dictionary<string, string>(); // Facebook id -> user objectId
         internal static int lastId;
+        static readonly string file = Environment.GetEnvironmentVariable("PARSE_FILE");
+
+        static ParseClient() { if (!string.IsNullOrEmpty(file) && File.Exists(file)) Read(JsonDocument.Parse(File.ReadAllText(file)).RootElement); }
 
         // For tests: empties the store and logs the current user out.
         public static void Reset() { rows.Clear(); facebookUsers.Clear(); ParseUser.CurrentUser = null; }
+
+        // Each value is written as {type: value}, so that it reads back as the type it was saved as.
+        internal static void Write()
+        {
+            if (string.IsNullOrEmpty(file)) return;
+            var store = new Dictionary<string, object> {
+                { "lastId", lastId }, { "facebookUsers", facebookUsers },
+                { "rows", rows.ToDictionary(r => r.Key, r => new Dictionary<string, object> {
+                    { "class", r.Value.ClassName }, { "createdAt", r.Value.CreatedAt.ToString("o") },
+                    { "data", r.Value.Data.ToDictionary(d => d.Key, d => Typed(d.Value)) } }) } };
+            File.WriteAllText(file, JsonSerializer.Serialize(store));
+        }
+
+        static object Typed(object v) => v switch
+        {
+            null => null,
+            int i => new Dictionary<string, object> { { "int", i } },
+            bool b => new Dictionary<string, object> { { "bool", b } },
+            string s => new Dictionary<string, object> { { "string", s } },
+            DateTime t => new Dictionary<string, object> { { "date", t.ToString("o") } },
+            ParseObject o => new Dictionary<string, object> { { "user", o.ObjectId } },
+            _ => throw new NotSupportedException("Parse stand-in: no " + v.GetType().Name + " values")
+        };
+
+        static void Read(JsonElement store)
+        {
+            lastId = store.GetProperty("lastId").GetInt32();
+            foreach (var u in store.GetProperty("facebookUsers").EnumerateObject()) facebookUsers[u.Name] = u.Value.GetString();
+            foreach (var r in store.GetProperty("rows").EnumerateObject())
+                rows[r.Name] = new Row {
+                    ClassName = r.Value.GetProperty("class").GetString(),
+                    CreatedAt = Date(r.Value.GetProperty("createdAt")),
+                    Data = r.Value.GetProperty("data").EnumerateObject().ToDictionary(d => d.Name, d => Value(d.Value)) };
+        }
+
+        static object Value(JsonElement e)
+        {
+            if (e.ValueKind == JsonValueKind.Null) return null;
+            var p = e.EnumerateObject().First();
+            switch (p.Name)
+            {
+                case "int": return p.Value.GetInt32();
+                case "bool": return p.Value.GetBoolean();
+                case "date": return Date(p.Value);
+                case "user": return new ParseUser { ObjectId = p.Value.GetString() };   // a reference, as the SDK gives one
+                default: return p.Value.GetString();
+            }
+        }
+
+        static DateTime Date(JsonElement e) { return DateTime.Parse(e.GetString(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind); }
     }
 
     public class ParseObject
     {
         Dictionary<string, object> data = new Dictionary<string, object>();
         string ClassName { get; }
-        internal string ObjectId { get; private set; }
+        internal string ObjectId { get; set; }
         public DateTime? CreatedAt { get; private set; }
 
         public ParseObject(string className) { ClassName = className; }
@@ -45,6 +101,7 @@ namespace Parse
         {
             if (ObjectId == null) { ObjectId = (++ParseClient.lastId).ToString("x10"); CreatedAt = DateTime.UtcNow; }
             ParseClient.rows[ObjectId] = new ParseClient.Row { ClassName = ClassName, CreatedAt = CreatedAt.Value, Data = new Dictionary<string, object>(data) };
+            ParseClient.Write();
             return Task.CompletedTask;
         }
 
@@ -99,6 +156,7 @@ namespace Parse
                 user = new ParseUser();
                 user.SaveAsync();
                 ParseClient.facebookUsers[facebookId] = user.ObjectId;
+                ParseClient.Write();
             }
             return Task.FromResult(ParseUser.CurrentUser = user);
         }

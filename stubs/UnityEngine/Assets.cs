@@ -48,7 +48,7 @@ public class Texture2D : Texture {
     }
 }
 
-// Reads a local path or file:// URL at once; anything else ends with an error and no texture.
+// Reads a local path or file:// URL at once; anything else ends with an error and a small blank texture.
 public class WWW {
     Texture2D tex;
     public byte[] bytes { get; }
@@ -68,8 +68,7 @@ public class WWW {
 
     public Texture2D texture {
         get {
-            if (error != null) return null;
-            if (tex is null) { tex = new Texture2D(2, 2); tex.LoadImage(bytes); }
+            if (tex is null) { tex = new Texture2D(8, 8); if (error == null) tex.LoadImage(bytes); }
             return tex;
         }
     }
