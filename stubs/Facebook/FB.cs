@@ -158,6 +158,7 @@ namespace Facebook.Unity
             if (ids.Length == 0) { callback?.Invoke(FBResult.Cancel()); return; }   // nobody picked
             string id = (++lastId).ToString();
             sentRequests.Add(new SentRequest { Data = data, To = ids });
+            Debug.Log("Facebook app request sent to " + string.Join(", ", ids) + ": " + data);
             callback?.Invoke(new FBResult(new Dict { { "request", id }, { "to", ids.Cast<object>().ToList() } }) { RequestID = id, To = ids });
         }
 
@@ -166,6 +167,7 @@ namespace Facebook.Unity
             if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }
             string id = Str(Me, "id") + "_" + (++lastId);
             shared.Add(new SharedLink { Title = contentTitle, Description = contentDescription });
+            Debug.Log("Facebook link shared: " + contentTitle + ": " + contentDescription);
             callback?.Invoke(new FBResult(new Dict { { "postId", id } }) { PostId = id });
         }
 
@@ -174,6 +176,7 @@ namespace Facebook.Unity
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl, FacebookDelegate<IResult> callback)
             {
                 if (Me == null) { callback?.Invoke(FBResult.Cancel()); return; }
+                Debug.Log("Facebook app invite sent: " + appLinkUrl);
                 callback?.Invoke(new FBResult(new Dict { { "didComplete", true } }));
             }
         }

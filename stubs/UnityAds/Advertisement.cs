@@ -24,6 +24,7 @@ namespace UnityEngine.Advertisements
         {
             if (!adsLoaded) { showOptions?.resultCallback?.Invoke(ShowResult.Failed); return; }
             shown.Add(placementId ?? string.Empty);
+            Debug.Log("Ad shown: " + (placementId ?? "default"));
             showOptions?.resultCallback?.Invoke(ShowResult.Finished);
         }
     }

@@ -55,6 +55,7 @@ namespace UnityEngine.Purchasing
                 bool pay = payNext;
                 payNext = false;
                 Product product = products.FirstOrDefault(p => p.definition.id == productId);
+                Debug.Log("Purchase " + (product == null ? "unavailable" : pay ? "paid" : "declined") + ": " + productId);
                 if (product == null) listener.OnPurchaseFailed(new Product(new ProductDefinition(productId)), PurchaseFailureReason.ProductUnavailable);
                 else if (pay) listener.ProcessPurchase(new PurchaseEventArgs(product));
                 else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
