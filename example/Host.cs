@@ -69,6 +69,9 @@ public static class Host {
 		if (go == null) return "error: no object " + objectName;
 		UnityEngine.UI.Button button = go.GetComponent<UnityEngine.UI.Button>();
 		if (button != null && !button.interactable) return "error: " + objectName + " is locked";
+		// As the engine's UI: nothing under a CanvasGroup that is not interactable takes a click.
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t.GetComponent<CanvasGroup>() != null && !t.GetComponent<CanvasGroup>().interactable) return "error: " + objectName + " is not showing";
 		foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) {
 			MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.Where(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
@@ -170,6 +173,23 @@ public static class Host {
 		Message[] rows = Object.FindObjectsOfType<Message>();
 		if (rows.Length > 0)
 			sb.Append("\nmessages: ").Append(string.Join("; ", rows.Select((m, i) => "Message" + i + " " + m.textTitle.text + ": " + m.textMessage.text)));
+		LevelButton[] buttons = Object.FindObjectsOfType<LevelButton>();
+		if (buttons.Length > 0)
+			sb.Append("\nlevel buttons: ").Append(string.Join(", ", buttons.Select(b => b.textLevelNumber.text + (b.GetComponent<UnityEngine.UI.Button>().interactable
+				? " open " + new[] { b.star1, b.star2, b.star3 }.Count(s => s.sprite == b.spriteStarOn) + "*" : " locked"))));
+		WindowLevel windowLevel = Object.FindObjectOfType<WindowLevel>();
+		if (windowLevel != null && windowLevel.IsShowing()) {
+			List<string> scores = windowLevel.panelHightScores.friendsContent.transform.Cast<Transform>().Select(t => t.GetComponent<FriendLevelData>()).Select(f => f == null ? "first record"
+				: f.textPosition.text + " " + f.textName.text + " " + f.textScore.text + (f.maxScoreMark.activeSelf ? " (best)" : "")).ToList();
+			sb.Append("\nhigh scores: ").Append(scores.Count == 0 ? "none" : string.Join(", ", scores));
+		}
+		WindowPowerUp powerUp = Object.FindObjectOfType<WindowPowerUp>();
+		if (powerUp != null && powerUp.IsShowing())
+			sb.Append("\nfriends: ").Append(string.Join(", ", powerUp.friendsContent.Cast<Transform>().Select(t => t.GetComponent<ToggleFriendSelector>())
+				.Select((f, i) => "ToggleFriendSelector" + i + " " + f.textName.text + (f.GetFacebookSelectableFriend().Select ? " (selected)" : ""))));
+		WindowVictory victory = Object.FindObjectOfType<WindowVictory>();
+		if (victory != null && victory.IsShowing())
+			sb.Append("\nvictory: ").Append(Plain(victory.scoreText)).Append("  stars: ").Append(victory.starImages.Count(s => s.sprite == victory.starOn));
 		WindowAchievements achievements = Object.FindObjectOfType<WindowAchievements>();
 		if (achievements != null && achievements.IsShowing())
 			sb.Append("\nachievements: ").Append(string.Join(" ", achievements.textAchievements.Select(t => t.text)));

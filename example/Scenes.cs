@@ -432,6 +432,7 @@ public static class Scenes {
 		powerUp.textBuyX5 = Txt("TextBuyX5", powerUp.gameObject);
 		powerUp.prefabFriendSelector = friendSelector;
 		powerUp.friendsContent = UI("FriendsContent", powerUp.gameObject).transform;
+		powerUp.friendsContent.position = new Vector3(0, 400, 0);   // inside the band where ToggleFriendSelector shows its rows
 		for (int i = 0; i < 3; i++) {
 			PowerUpButton button = Add<PowerUpButton>("PowerUpButton" + i, buttons);
 			button.index = i;

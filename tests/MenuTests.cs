@@ -195,6 +195,7 @@ public class MenuTests : GameTest {
 	public void StoreAnswersUnpaidUnlessPaid() {
 		SavePlayer(0, 5);
 		StartGame();
+		Do("click WindowsManager Show WindowStore");
 		for (int id = 0; id <= 6; id++) Do("click WindowStore Buy " + id);
 		Storage.LoadUser();
 		Assert.Equal(5, User.Gold);
