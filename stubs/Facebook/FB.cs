@@ -83,17 +83,12 @@ namespace Facebook.Unity
                 catch (Exception e) { Debug.LogError("Facebook graph file " + file + ": " + e.Message); }
             }
             // The session kept on the device resumes while it is the graph's "me" and has not expired.
-            try
+            string[] kept = File.Exists(TokenFile) ? File.ReadAllLines(TokenFile) : new string[0];
+            if (Me != null && kept.Length == 3 && kept[0] == Str(Me, "id"))
             {
-                string[] kept = File.Exists(TokenFile) ? File.ReadAllLines(TokenFile) : new string[0];
-                DateTime expiration = kept.Length == 3 ? DateTime.Parse(kept[2], null, System.Globalization.DateTimeStyles.RoundtripKind) : DateTime.MinValue;
-                if (Me != null && kept.Length == 3 && kept[0] == Str(Me, "id") && expiration > DateTime.UtcNow)
-                {
-                    AccessToken.CurrentAccessToken = new AccessToken(kept[1], kept[0], expiration);
-                    IsLoggedIn = true;
-                }
+                DateTime expiration = DateTime.Parse(kept[2], null, System.Globalization.DateTimeStyles.RoundtripKind);
+                if (expiration > DateTime.UtcNow) { AccessToken.CurrentAccessToken = new AccessToken(kept[1], kept[0], expiration); IsLoggedIn = true; }
             }
-            catch (Exception e) { Debug.LogError("Facebook session file " + TokenFile + ": " + e.Message); }
             IsInitialized = true;
             onInitComplete?.Invoke();
         }
@@ -108,7 +103,7 @@ namespace Facebook.Unity
             IsLoggedIn = true;
             AccessToken t = AccessToken.CurrentAccessToken;
             File.WriteAllLines(TokenFile, new[] { t.UserId, t.TokenString, t.ExpirationTime.ToString("o") });
-            callback?.Invoke(new FBResult(new Dict { { "user_id", id } }) { AccessToken = AccessToken.CurrentAccessToken });
+            callback?.Invoke(new FBResult(new Dict { { "user_id", id } }) { AccessToken = t });
         }
 
         public static void LogOut() { IsLoggedIn = false; AccessToken.CurrentAccessToken = null; File.Delete(TokenFile); }
