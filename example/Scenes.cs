@@ -300,6 +300,7 @@ public static class Scenes {
 			chapter.levels.Add(level);
 		}
 		chapter.levels[0].piece1 = tutorialPiece;
+		chapter.levels[0].piece2 = parts.First(p => p.name == "NectarB1");   // it turns, as Tutorial1Event2 turns it
 		Data.chapters = new List<ChapterData> { chapter };
 	}
 
