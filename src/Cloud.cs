@@ -45,7 +45,8 @@ public static class Cloud  {
 		ParseUser.LogOutAsync();
 		ParseFacebookUtils.LogInAsync(userId, token, accessTokenExpiresAt).ContinueWith(t => {
 			if(t.IsFaulted || t.IsCanceled) {
-				Debug.LogError(t.Exception.Message);
+				if(t.IsFaulted)
+					Debug.LogError(t.Exception.Message);
 
 				cloudState = CloudStateType.LOGGED_OUT;
 			}else{

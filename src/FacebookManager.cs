@@ -330,6 +330,10 @@ public class FacebookManager:Singleton<FacebookManager>{
 
 		yield return StartCoroutine(new WWWRequest(www));
 
+        if(!string.IsNullOrEmpty(www.error)){
+            yield break;
+        }
+
         // The picture is stored under the id the Graph reply returned, then the matching friend is
         // flagged so its image can refresh.
         Storage.SavePicture(facebookId, www.texture);

@@ -30,15 +30,18 @@ public class FacebookRequest{
         Utilities.TryGetValue<string>(json, "data", out data);
         Utilities.TryGetValue<string>(json, "created_time", out createdTime);
 
-        // "from" and "to" are read with a direct index and cast, so a request without either key
-        // throws here instead of leaving the field null.
-        Dictionary<string, object> from = (Dictionary<string, object>) json["from"];
-        Utilities.TryGetValue<string>(from, "name", out fromName);
-        Utilities.TryGetValue<string>(from, "id", out fromId);
+        // A request the app sent has no "from"; the fields of a missing key stay null.
+        Dictionary<string, object> from;
+        if (Utilities.TryGetValue<Dictionary<string, object>>(json, "from", out from)) {
+            Utilities.TryGetValue<string>(from, "name", out fromName);
+            Utilities.TryGetValue<string>(from, "id", out fromId);
+        }
 
-        Dictionary<string, object> to = (Dictionary<string, object>) json["to"];
-        Utilities.TryGetValue<string>(to, "name", out toName);
-        Utilities.TryGetValue<string>(to, "id", out toId);
+        Dictionary<string, object> to;
+        if (Utilities.TryGetValue<Dictionary<string, object>>(json, "to", out to)) {
+            Utilities.TryGetValue<string>(to, "name", out toName);
+            Utilities.TryGetValue<string>(to, "id", out toId);
+        }
 
         Utilities.TryGetValue<string>(json, "id", out id);
         Utilities.TryGetValue<string>(json, "message", out message);

@@ -85,8 +85,10 @@ public class Flower : MonoBehaviour {
         // from the end of the name.
         newPiece.name = newPiece.name.Replace("(Clone)", "");
         lastPiece = newPiece;
-        // index keeps growing and is only used to pick piece1 and piece2.
-        index++;
+        // index counts the spawns not given a piece (turns and swaps are not counted) and is only
+        // used to pick piece1 and piece2.
+        if (piece == null)
+            index++;
     }
 
     /**

@@ -281,8 +281,7 @@ public class InformationDisplay : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Appends the line count to the prefab's text and removes the label after 2 seconds. A second
-	/// call within 2 seconds replaces the reference, so only the newer label is destroyed.
+	/// Appends the line count to the prefab's text and removes the label after 2 seconds.
 	/// </summary>
 	public void Bonus(int totalLines) {
 		temporalTextBonus = Instantiate(textBonus) as GameObject;
@@ -292,11 +291,7 @@ public class InformationDisplay : MonoBehaviour {
 		temporalTextBonus.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 		temporalTextBonus.GetComponent<Text> ().text += totalLines.ToString ();
 
-		Invoke("DestroyTextBonus", 2f);
-	}
-
-	private void DestroyTextBonus() {
-		DestroyObject (temporalTextBonus);
+		Destroy(temporalTextBonus, 2f);
 	}
 
 	private void UpdateOrderData() {

@@ -41,10 +41,9 @@ public class PanelHightScores: MonoBehaviour
 
 		List<LevelCompleted> list = new List<LevelCompleted>();
 
-		// Friends' entries are matched on level id only; chapter is not compared here.
 		foreach(LevelCompleted levelCompleted in User.FriendLevels)
 		{
-			if(levelCompleted.LevelId == levelId)
+			if(levelCompleted.ChapterId == chapterId && levelCompleted.LevelId == levelId)
 			{
 				list.Add(levelCompleted);
 			}

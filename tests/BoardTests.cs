@@ -83,6 +83,9 @@ public class BoardTests : GameTest {
 		int lines = d.pointsForNectarCells * (row.Length + slant.Length) + 2 * d.pointsForNectarLines;
 		Assert.Equal(d.pointsForApplyNectarCells * cover.Length + 2 * lines, State.Score);
 		Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text == "Bonus x2");
+		InformationDisplay.Instance.Bonus(3);
+		Do("wait 2.1");
+		Assert.DoesNotContain(Object.FindObjectsOfType<UnityEngine.UI.Text>(), t => t.text.StartsWith("Bonus x"));
 		Assert.Equal(new[] { row.Length + slant.Length, 2 }, User.Achievement.Take(2));
 	}
 

@@ -13,7 +13,8 @@ public class SocialTests : GameTest {
 		'invitable_friends':[{'id':'t30','name':'Dee','picture':{'data':{'is_silhouette':false,'url':'none.png'}}}],
 		'apprequests':[{'id':'r1','from':{'id':'20','name':'Bob'},'to':{'id':'10','name':'Ann'},'message':'A gift','data':'donate','created_time':'t'},
 		{'id':'r2','from':{'id':'21','name':'Cy'},'to':{'id':'10','name':'Ann'},'message':'Help me','data':'BOMB','created_time':'t'},
-		{'id':'r3','from':{'id':'21','name':'Cy'},'to':{'id':'10','name':'Ann'},'message':'Hello','created_time':'t'}]}").Replace('\'', '"');
+		{'id':'r3','from':{'id':'21','name':'Cy'},'to':{'id':'10','name':'Ann'},'message':'Hello','created_time':'t'},
+		{'id':'r4','to':{'id':'10','name':'Ann'},'message':'Welcome','created_time':'t'}]}").Replace('\'', '"');
 
 	static FacebookManager Fb { get { return FacebookManager.Instance; } }
 
@@ -25,9 +26,9 @@ public class SocialTests : GameTest {
 		Do("wait 1.5");
 	}
 
-	static void AddRow(string facebookId, int level, int stars, int score) {
+	static void AddRow(string facebookId, int level, int stars, int score, int chapter = 0) {
 		ParseObject row = new ParseObject("LevelCompleted");
-		row["chapter"] = 0; row["level"] = level; row["stars"] = stars; row["score"] = score; row["facebookId"] = facebookId;
+		row["chapter"] = chapter; row["level"] = level; row["stars"] = stars; row["score"] = score; row["facebookId"] = facebookId;
 		row.SaveAsync();
 	}
 
@@ -103,16 +104,16 @@ public class SocialTests : GameTest {
 		Assert.Equal(new[] { "Ann", "ann@mail.org", "10" }, new[] { User.Name, User.Mail, User.FacebookID });
 		Assert.Equal(new[] { "Bob", "Cy" }, Fb.Friends.Select(f => f.Name));
 		Assert.Equal("t30", Assert.Single(Fb.InvitableFriends).TokenId);
-		Assert.Equal(new[] { "r1", "r2", "r3" }, Fb.Request.Select(r => r.Id));
+		Assert.Equal(new[] { "r1", "r2", "r3", "r4" }, Fb.Request.Select(r => r.Id));
 
 		Do("click FacebookManager Invite");
 		Storage.LoadAchievement();
 		Assert.Equal(1, User.Achievement[3]);
 
 		Do("click FacebookManager DeleteRequest r1");
-		Assert.Equal(new[] { "r2", "r3" }, Fb.Request.Select(r => r.Id));
+		Assert.Equal(new[] { "r2", "r3", "r4" }, Fb.Request.Select(r => r.Id));
 		Do("click FacebookManager Login");
-		Assert.Equal(new[] { "r2", "r3" }, Fb.Request.Select(r => r.Id));
+		Assert.Equal(new[] { "r2", "r3", "r4" }, Fb.Request.Select(r => r.Id));
 
 		FB.UseGraph(null);
 		Do("click FacebookManager Login");
@@ -126,7 +127,7 @@ public class SocialTests : GameTest {
 		LogIn();
 		Assert.True(WindowMessages.Instance.IsShowing());
 		Message[] rows = UnityEngine.Object.FindObjectsOfType<Message>();
-		Assert.Equal(new[] { "Bob: A gift", "Cy: Help me", "Cy: Hello" }, rows.Select(m => m.textTitle.text + ": " + m.textMessage.text));
+		Assert.Equal(new[] { "Bob: A gift", "Cy: Help me", "Cy: Hello", ": Welcome" }, rows.Select(m => m.textTitle.text + ": " + m.textMessage.text));
 
 		Do("click Message1 Donate");
 		FB.SentRequest sent = Assert.Single(FB.sentRequests);
@@ -220,6 +221,7 @@ public class SocialTests : GameTest {
 		SavePlayer(1);
 		AddRow("20", 0, 3, 500);
 		AddRow("21", 0, 1, 50);
+		AddRow("21", 0, 3, 900, 1);
 		LogIn();
 		Assert.Equal(CloudStateType.LOGGED_IN, Cloud.CloudState);
 		Storage.SavePicture("10", new Texture2D(7, 7));
