@@ -187,12 +187,12 @@ public class FacebookManager:Singleton<FacebookManager>{
     }
 
     /// <summary>
-    /// A successful invite counts toward achievement slot 3 and is saved both locally and to the
+    /// A successful invite counts toward the friendly achievement and is saved both locally and to the
     /// cloud.
     /// </summary>
     public void InviteResult(IResult result){
         if(this.ValidateResult(result)){
-			User.Achievement[3]++;
+			User.Achievement[(int)AchievementType.ACHIEVEMENT3_FRIENDLY]++;
             Storage.SaveAchievement();
 			Cloud.SaveUser();
         }

@@ -254,17 +254,15 @@ public class Honeycomb : MonoBehaviour {
 
     public void CompleteOrders(Result result){
 
-        // Index order must match the OrderType values, because PanelOrdersItem reads
-        // Orders[(int)orderType].
-        Singleton<LevelManager>.Instance.LevelState.Orders[0] += result.NectarCells;
-        Singleton<LevelManager>.Instance.LevelState.Orders[1] += result.RedNectarCells;
-        Singleton<LevelManager>.Instance.LevelState.Orders[2] += result.DarkNectarCells;
-        Singleton<LevelManager>.Instance.LevelState.Orders[3] += result.WhiteNectarCells;
-        Singleton<LevelManager>.Instance.LevelState.Orders[4] += result.MixedLines;
-        Singleton<LevelManager>.Instance.LevelState.Orders[5] += result.NectarLines;
-        Singleton<LevelManager>.Instance.LevelState.Orders[6] += result.RedNectarLines;
-        Singleton<LevelManager>.Instance.LevelState.Orders[7] += result.DarkNectarLines;
-        Singleton<LevelManager>.Instance.LevelState.Orders[8] += result.WhiteNectarLines;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.NECTAR_CELL] += result.NectarCells;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.RED_NECTAR_CELL] += result.RedNectarCells;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.DARK_NECTAR_CELL] += result.DarkNectarCells;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.STRONG_NECTAR_CELL] += result.WhiteNectarCells;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.MIXED_LINE] += result.MixedLines;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.NECTAR_LINE] += result.NectarLines;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.RED_NECTAR_LINE] += result.RedNectarLines;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.DARK_NECTAR_LINE] += result.DarkNectarLines;
+        Singleton<LevelManager>.Instance.LevelState.Orders[(int)OrderType.STRONG_NECTAR_LINE] += result.WhiteNectarLines;
     }
 
     public int CalculatePoints(Result result){

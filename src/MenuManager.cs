@@ -29,9 +29,9 @@ public class MenuManager : Singleton<MenuManager>
         this.RenewNotifications ( );
         this.CheckRateApp ( );
 
-        User.Achievement[2] = 0;
+        User.Achievement[(int)AchievementType.ACHIEVEMENT2_CONQUEROR] = 0;
         foreach ( LevelCompleted levelCompleted in User.Levels )
-            User.Achievement[2] += levelCompleted.Stars;
+            User.Achievement[(int)AchievementType.ACHIEVEMENT2_CONQUEROR] += levelCompleted.Stars;
         Storage.SaveAchievement ( );
 
         // A button for every level of every chapter; level ids run across chapters, 30 to a chapter

@@ -93,7 +93,7 @@ public class Message : MonoBehaviour {
 		Delete ();
 		User.PowerUps [(int) powerUp] += 1;
 		Storage.SaveUser ();
-		User.Achievement [10]++;
+		User.Achievement [(int)AchievementType.ACHIEVEMENT10_HELP]++;
 		Storage.SaveAchievement ();
 		Cloud.SaveUser ();
 	}
@@ -109,7 +109,7 @@ public class Message : MonoBehaviour {
 		// The request and its deletion are handled through the callback, while the achievement is
 		// counted whether or not sending succeeds.
 		FacebookManager.Instance.SendRequest (I2.Loc.LocalizationManager.GetTermTranslation ("sendPowerUpMessage"), new String[]{FacebookRequest.FromId}, "donate", I2.Loc.LocalizationManager.GetTermTranslation ("sendPowerUpTitle"), responseCallback);
-		User.Achievement [16]++;
+		User.Achievement [(int)AchievementType.ACHIEVEMENT16_GENEROUS_FRIEND]++;
 		Storage.SaveAchievement ();
 		Cloud.SaveUser ();
 	}

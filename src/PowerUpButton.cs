@@ -76,23 +76,23 @@ public class PowerUpButton : MonoBehaviour
 			{
 			case PowerUpType.MOVES:
 				InformationDisplay.Instance.AddMoves();
-				User.Achievement[8]++;
+				User.Achievement[(int)AchievementType.ACHIEVEMENT8_PERFECTIONIST]++;
 				break;
 			case PowerUpType.CELL:
 				Flower.Instance.CreateIndividualNectar();
-				User.Achievement[13]++;
+				User.Achievement[(int)AchievementType.ACHIEVEMENT13_FILL_IN_THE_BLANKS]++;
 				break;
 			case PowerUpType.BOMB:
 				Flower.Instance.CreateBomb();
-				User.Achievement[15]++;
+				User.Achievement[(int)AchievementType.ACHIEVEMENT15_DEMOLISHER]++;
 				break;
 			case PowerUpType.TIME:
 				InformationDisplay.Instance.AddTime();
-				User.Achievement[11]++;
+				User.Achievement[(int)AchievementType.ACHIEVEMENT11_MASTER_OF_TIME]++;
 				break;
 			case PowerUpType.MULTICOLOR:
 				InformationDisplay.Instance.ActivateMulticolorButtons();
-				User.Achievement[18]++;
+				User.Achievement[(int)AchievementType.ACHIEVEMENT18_FESTIVAL_OF_COLORS]++;
 					break;
 			}
 
