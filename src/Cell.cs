@@ -148,7 +148,7 @@ public class Cell : MonoBehaviour {
 	/// Creates the honey on the same position as the cell
 	/// </summary>
 	public void InstantiateHoney(NectarType nectarType) {
-		GameObject go = Instantiate(prefabHoney, transform.position, transform.rotation) as GameObject;
+		GameObject go = Instantiate(prefabHoney, transform.position, transform.rotation);
 		// The world scale is copied into localScale so an unparented instance matches the cell's
 		// on-screen size.
 		go.transform.localScale = transform.lossyScale;
@@ -156,14 +156,14 @@ public class Cell : MonoBehaviour {
 	}
 
 	public void InstantiateHelp() {
-		GameObject go = Instantiate(prefabHelp, transform.position, transform.rotation) as GameObject;
+		GameObject go = Instantiate(prefabHelp, transform.position, transform.rotation);
 		go.transform.localScale = transform.lossyScale;
 	}
 
     public void InstantiatePainted(CellStateType cellType) {
 		// Calls are ignored while an overlay exists, so the sprite is not replaced.
 		if (paintedCell == null) {
-			paintedCell = Instantiate(prefabPainted, transform.position, transform.rotation) as GameObject;
+			paintedCell = Instantiate(prefabPainted, transform.position, transform.rotation);
 			paintedCell.transform.localScale = transform.lossyScale;
 			paintedCell.GetComponent<SpriteRenderer>().sprite = Util.GetCellSprite(cellType);
 		}
@@ -171,7 +171,7 @@ public class Cell : MonoBehaviour {
 
     public void InstantiateGlassyCell(CellGlassType cellGlassType) {
         if (glassyCell == null) {
-            glassyCell = Instantiate(prefabGlassyCell, transform.position, transform.rotation) as GameObject;
+            glassyCell = Instantiate(prefabGlassyCell, transform.position, transform.rotation);
             glassyCell.transform.localScale = transform.lossyScale;
             glassyCell.GetComponent<SpriteRenderer>().sprite = Util.GetGalssSprite(cellGlassType);
         }

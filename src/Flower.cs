@@ -65,14 +65,14 @@ public class Flower : MonoBehaviour {
             // The first two spawns of a level use the level's piece1 and piece2 when those are
             // set; after that pieces are random.
             if (index == 0 && Singleton<LevelManager>.Instance.LevelData.piece1 != null)
-                newPiece = Instantiate(Singleton<LevelManager>.Instance.LevelData.piece1, transform.position, Quaternion.identity) as GameObject;
+                newPiece = Instantiate(Singleton<LevelManager>.Instance.LevelData.piece1, transform.position, Quaternion.identity);
             else if (index == 1 && Singleton<LevelManager>.Instance.LevelData.piece2 != null)
-                newPiece = Instantiate(Singleton<LevelManager>.Instance.LevelData.piece2, transform.position, Quaternion.identity) as GameObject;
+                newPiece = Instantiate(Singleton<LevelManager>.Instance.LevelData.piece2, transform.position, Quaternion.identity);
             else
-                newPiece = Instantiate(parts[Random.Range(0, parts.Length)], transform.position, Quaternion.identity) as GameObject;
+                newPiece = Instantiate(parts[Random.Range(0, parts.Length)], transform.position, Quaternion.identity);
         }
         else
-            newPiece = Instantiate(piece, transform.position, Quaternion.identity) as GameObject;
+            newPiece = Instantiate(piece, transform.position, Quaternion.identity);
 
         // The colour is set after Instantiate, so Nectar.Awake has already filled its items list.
         if (newPiece.GetComponent<Nectar>() != null)

@@ -233,9 +233,8 @@ public class Honeycomb : MonoBehaviour {
             ClearLine(line);
 
         //Calculamos puntos
-        int newScore = 0;
         CompleteOrders(result);
-        newScore = CalculatePoints(result);
+        int newScore = CalculatePoints(result);
         // The bonus multiplies the points from this check only, not the running score.
         newScore = CalculateBonus(result, newScore);
 

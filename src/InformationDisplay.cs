@@ -284,7 +284,7 @@ public class InformationDisplay : MonoBehaviour {
 	/// Appends the line count to the prefab's text and removes the label after 2 seconds.
 	/// </summary>
 	public void Bonus(int totalLines) {
-		temporalTextBonus = Instantiate(textBonus) as GameObject;
+		temporalTextBonus = Instantiate(textBonus);
 		temporalTextBonus.transform.SetParent(transform);
 		temporalTextBonus.transform.localScale = new Vector3(1f, 1f, 1f);
 		temporalTextBonus.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 800);
@@ -304,7 +304,7 @@ public class InformationDisplay : MonoBehaviour {
 		panelOrdersItems = new List<PanelOrdersItem> ();
 		// At most 6 order items are shown, and extra orders are ignored.
 		for (int i = 0; i < Mathf.Min(6, levelData.orders.Length); i++) {
-			GameObject temporalObject = Instantiate (ordersPrefab) as GameObject;
+			GameObject temporalObject = Instantiate (ordersPrefab);
 			temporalObject.transform.SetParent (ordersPanel.transform);
 			temporalObject.transform.localScale = new Vector3 (1f, 1f, 1f);
 			temporalObject.GetComponent<PanelOrdersItem> ().UpdateData (i);

@@ -78,9 +78,8 @@ public class ToggleFriendSelector : MonoBehaviour
 		// A null texture leaves the current sprite and keeps the download marked unfinished.
 		if(imageFriend != null && texture != null)
 		{
-			Sprite sprite = new Sprite();
 			// The pivot is given in normalized units, so (50, 50) lies far outside the sprite.
-			sprite = Sprite.Create(texture, new Rect( 0, 0, texture.width, texture.height), new Vector2(50, 50 ));
+			Sprite sprite = Sprite.Create(texture, new Rect( 0, 0, texture.width, texture.height), new Vector2(50, 50 ));
 			imageFriend.sprite = sprite;
 			finishiDonwloadPicture = true;
 		}
