@@ -137,9 +137,9 @@ public class DraggableObject : MonoBehaviour
         // item list counts as a fit.
         bool newReturn = true;
 
-        foreach (DraggableObjectItem DraggableObjectItem in items){
+        foreach (DraggableObjectItem item in items){
 
-            if (!DraggableObjectItem.IsOverCell())
+            if (!item.IsOverCell())
                 newReturn = false;
         }
 
@@ -157,9 +157,9 @@ public class DraggableObject : MonoBehaviour
             return;
 
         //Put the nectar in every cell after DraggableObjectItem detection
-        foreach (DraggableObjectItem DraggableObjectItem in items){
+        foreach (DraggableObjectItem item in items){
             
-            DraggableObjectItem.ApplyDraggableObjectItem();
+            item.ApplyDraggableObjectItem();
         }
 
         //One more move

@@ -20,8 +20,8 @@ public class Nectar : DraggableObject {
 
             // Setting the type recolours every item sprite, so it relies on Awake having filled
             // items.
-            foreach (DraggableObjectItem DraggableObjectItem in items) {
-                DraggableObjectItem.GetComponent<SpriteRenderer>().sprite = Util.GetNectarSprite(nectarType);
+            foreach (DraggableObjectItem item in items) {
+                item.GetComponent<SpriteRenderer>().sprite = Util.GetNectarSprite(nectarType);
             }
         }
     }
