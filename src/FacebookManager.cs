@@ -187,8 +187,8 @@ public class FacebookManager:Singleton<FacebookManager>{
     }
 
     /// <summary>
-    /// A successful invite counts toward the friendly achievement and is saved both locally and to the
-    /// cloud.
+    /// A successful invite counts toward the friendly achievement and is saved both locally and to
+    /// the cloud.
     /// </summary>
     public void InviteResult(IResult result){
         if(this.ValidateResult(result)){
